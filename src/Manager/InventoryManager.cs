@@ -238,6 +238,10 @@ namespace DORVANEX.GMTK2025.Manager
 
     private void DebugPrintContent()
     {
+      if (c_PrintDebug)
+      {
+        Debug.Log($"Inventory: {string.Join(", ", _inventoryContent)}");
+      }
     }
   }
 }
