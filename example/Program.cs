@@ -49,10 +49,7 @@ namespace DORVANEX.GMTK2025.Example
           scene.Input.sprinting = words[1] == "sprint";
           break;
         case "hold":
-          float seconds = float.Parse(words[1]);
-          scene.Input.onInteractionStarted?.Invoke();
-          Scene.Run(seconds);
-          scene.Input.onInteractionStopped?.Invoke();
+          scene.HoldInteraction(float.Parse(words[1]));
           break;
         case "buy":
           if (!Engine.Click(scene.Tracks[words[1]].Button)) Console.WriteLine($"{words[1]}: the button is not interactable");

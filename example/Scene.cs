@@ -70,6 +70,16 @@ namespace DORVANEX.GMTK2025.Example
       for (int frame = (int)MathF.Round(seconds / c_FrameTime); frame > 0; frame--) Engine.Step(c_FrameTime);
     }
 
+    /// <summary>
+    /// Presses the interaction key, runs frames for the given seconds, then releases it.
+    /// </summary>
+    public void HoldInteraction(float seconds)
+    {
+      Input.onInteractionStarted?.Invoke();
+      Run(seconds);
+      Input.onInteractionStopped?.Invoke();
+    }
+
     private void Build(ItemData[] slots)
     {
       Storage = new GameObject("Storage").AddComponent<StorageManager>();

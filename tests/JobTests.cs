@@ -39,13 +39,6 @@ namespace DORVANEX.GMTK2025.Tests
 
     private static void Buy(Scene scene, string track) => Assert.True(Engine.Click(scene.Tracks[track].Button));
 
-    private static void Hold(Scene scene, float seconds)
-    {
-      scene.Input.onInteractionStarted?.Invoke();
-      Scene.Run(seconds);
-      scene.Input.onInteractionStopped?.Invoke();
-    }
-
     [Fact]
     public void VolumeSlidersSetTheMixerInDecibels()
     {
@@ -114,15 +107,15 @@ namespace DORVANEX.GMTK2025.Tests
     public void HoldingTheInteractionForTheFillTimeTeleportsThePlayer()
     {
       Scene scene = Load("Cog:2");
-      Hold(scene, 2.9f);
+      scene.HoldInteraction(2.9f);
       Assert.Equal(0f, scene.Player.transform.position.x);
 
       scene.Interaction.enabled = false;
-      Hold(scene, 3.1f);
+      scene.HoldInteraction(3.1f);
       Assert.Equal(0f, scene.Player.transform.position.x);
 
       scene.Interaction.enabled = true;
-      Hold(scene, 3.1f);
+      scene.HoldInteraction(3.1f);
       Assert.Equal("(20.00, 0.00, 5.00)", scene.Player.transform.position.ToString());
     }
 
@@ -135,7 +128,7 @@ namespace DORVANEX.GMTK2025.Tests
       target.position = new Vector3(-4f, 0f, 0f);
       scene.Teleporter.SetTeleporterTarget(target);
 
-      Hold(scene, 2.1f);
+      scene.HoldInteraction(2.1f);
       Assert.Equal(-4f, scene.Player.transform.position.x);
     }
 
