@@ -1,7 +1,8 @@
 /*
- * The game's scene, wired as the inspector would: managers first, then audio, the player, the
- * teleporter, the doors, the upgrade controllers and the twelve upgrade tracks. Loaded through the
- * engine stand-in; the example program and the tests share it.
+ * The game's scene, wired as the inspector would: the inventory fields, audio, the player, the
+ * teleporter, the doors, the upgrade controllers, the twelve upgrade tracks and, last, the
+ * managers, so the tracks come before them in the object order. Loaded through the engine
+ * stand-in; the example program and the tests share it.
  */
 using System;
 using System.Collections;
@@ -82,8 +83,6 @@ namespace DORVANEX.GMTK2025.Example
 
     private void Build(ItemData[] slots)
     {
-      Storage = new GameObject("Storage").AddComponent<StorageManager>();
-      Inventory = new GameObject("Inventory").AddComponent<InventoryManager>();
       var fields = new GameObject("Inventory Fields");
       for (int i = 0; i < Fields.Length; i++)
       {
@@ -92,7 +91,6 @@ namespace DORVANEX.GMTK2025.Example
         Fields[i] = field.AddComponent<InventoryField>();
         Engine.Set(Fields[i], "_itemText", field.AddComponent<TextMeshProUGUI>(), "_itemData", i < slots.Length ? slots[i] : null);
       }
-      Engine.Set(Inventory, "_inventoryFieldsParent", fields.transform);
 
       Audio = new GameObject("Audio").AddComponent<AudioManager>();
       Engine.Set(Audio, "_audioMixer", Mixer);
@@ -152,6 +150,10 @@ namespace DORVANEX.GMTK2025.Example
       AddTrack("Wood", Automation.SetWoodAutomationTime, (3f, "Wood:1"), (1.5f, "Wood:3"));
       AddTrack("Food", Automation.SetFoodAutomationTime, (4f, "Wood:1 Coin:1"), (2f, "Coin:3"));
       AddTrack("Cog", Automation.SetCogAutomationTime, (4f, "Coin:1"), (2f, "Coin:3"));
+
+      Storage = new GameObject("Storage").AddComponent<StorageManager>();
+      Inventory = new GameObject("Inventory").AddComponent<InventoryManager>();
+      Engine.Set(Inventory, "_inventoryFieldsParent", fields.transform);
     }
 
     private void AddTrack(string name, Action<float> onBought, params (float Buff, string Cost)[] levels)

@@ -195,6 +195,7 @@ namespace DORVANEX.GMTK2025.Tests
     [Fact]
     public void UpgradeTrackTakesItsCostFromInventoryThenStorage()
     {
+      // The scene adds the tracks before the managers, so this load checks the tracks wake after them.
       Scene scene = Load("Wood:1");
       Scene.Track track = scene.Tracks["Storage"];
       Assert.False(Engine.Click(track.Button));

@@ -29,8 +29,8 @@ namespace DORVANEX.GMTK2025.Audio
     private void SetVolume(string channelKey, float volume01)
     {
       // Converts linear gain to dB. For example, 1 gives 0 dB, 0.5 gives about −6 dB, and 0.1
-      // gives −20 dB.
-      _audioMixer.SetFloat(channelKey, Mathf.Log10(volume01) * 20);
+      // gives −20 dB. Values below 0.0001, 0 included, give the mixer's floor of −80 dB.
+      _audioMixer.SetFloat(channelKey, Mathf.Log10(Mathf.Max(volume01, 0.0001f)) * 20);
     }
 
   }

@@ -17,6 +17,7 @@ using UnityEngine.UI;
 
 namespace DORVANEX.GMTK2025.UI
 {
+  [DefaultExecutionOrder(1)]
   public class UpgradeController : MonoBehaviour
   {
     [SerializeField] private string _upgradeName;
@@ -50,8 +51,8 @@ namespace DORVANEX.GMTK2025.UI
 
     private void OnEnable()
     {
-      // Runs before the first frame as well as on later re-enables. The Instance getters find the
-      // managers in the scene even before their Awake has run.
+      // Runs before the first frame as well as on later re-enables. The execution order above puts
+      // it after the managers' Awake.
       UpdateUI();
       InventoryManager.Instance.OnInventoryContentChanged += InventoryManager_OnInventoryContentChanged;
       StorageManager.Instance.OnStorageAmountChanged += StorageManager_OnStorageAmountChanged;
@@ -59,8 +60,9 @@ namespace DORVANEX.GMTK2025.UI
 
     private void OnDisable()
     {
-      InventoryManager.Instance.OnInventoryContentChanged -= InventoryManager_OnInventoryContentChanged;
-      StorageManager.Instance.OnStorageAmountChanged -= StorageManager_OnStorageAmountChanged;
+      // A manager destroyed first, as on scene unload, is no longer found.
+      if (InventoryManager.Instance != null) InventoryManager.Instance.OnInventoryContentChanged -= InventoryManager_OnInventoryContentChanged;
+      if (StorageManager.Instance != null) StorageManager.Instance.OnStorageAmountChanged -= StorageManager_OnStorageAmountChanged;
     }
 
     private void StorageManager_OnStorageAmountChanged(ItemType type, int amount)

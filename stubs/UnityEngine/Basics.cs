@@ -36,6 +36,20 @@ namespace UnityEngine
     }
   }
 
+  /// <summary>
+  /// The script's place in the execution order; lower runs first, and the default is 0.
+  /// </summary>
+  [AttributeUsage(AttributeTargets.Class)]
+  public class DefaultExecutionOrder : Attribute
+  {
+    public readonly int order;
+
+    public DefaultExecutionOrder(int order)
+    {
+      this.order = order;
+    }
+  }
+
   public struct Vector3
   {
     public float x, y, z;
@@ -59,6 +73,8 @@ namespace UnityEngine
     public static int RoundToInt(float f) => (int)MathF.Round(f);
 
     public static int Min(int a, int b) => Math.Min(a, b);
+
+    public static float Max(float a, float b) => Math.Max(a, b);
   }
 
   public static class Random

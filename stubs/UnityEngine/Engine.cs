@@ -32,7 +32,8 @@ namespace UnityEngine
 
     /// <summary>
     /// Destroys the scene before, lets build create the objects and set their fields, then runs
-    /// Awake and OnEnable of each component on an active object, in the order they were added.
+    /// Awake and OnEnable of each component on an active object, by execution order and then in the
+    /// order they were added.
     /// </summary>
     public static void LoadScene(Action build)
     {
@@ -48,9 +49,12 @@ namespace UnityEngine
         s_loading = false;
       }
 
-      foreach (GameObject gameObject in s_objects.ToArray())
+      // Across the scene, scripts earlier in the execution order run Awake and OnEnable first.
+      GameObject[] waking = s_objects.Where(o => o.activeSelf && !o.awoken).ToArray();
+      foreach (GameObject gameObject in waking) gameObject.awoken = true;
+      foreach (Component component in waking.SelectMany(o => o.components).OrderBy(c => c.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0).ToArray())
       {
-        if (gameObject.activeSelf && !gameObject.awoken) gameObject.Wake();
+        Enable(component, true);
       }
     }
 
