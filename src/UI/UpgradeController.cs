@@ -86,8 +86,8 @@ namespace DORVANEX.GMTK2025.UI
       // inventory and 3 in storage.
       foreach (ItemData item in _upgradeLevels[_currentLevel].UpgradeCost)
       {
-        int inventoryAmount = StorageManager.Instance.GetCurrentAmount(item.Type) + InventoryManager.Instance.GetCurrentAmount(item.Type);
-        if (inventoryAmount < item.Amount)
+        int availableAmount = StorageManager.Instance.GetCurrentAmount(item.Type) + InventoryManager.Instance.GetCurrentAmount(item.Type);
+        if (availableAmount < item.Amount)
         {
           return false;
         }
@@ -149,16 +149,16 @@ namespace DORVANEX.GMTK2025.UI
       {
         // Inventory is drained first. For example, a cost of 5 Wood with 2 Wood in the inventory
         // spends those 2 and removes the remaining 3 from storage.
-        int amountStored = Mathf.Min(item.Amount, InventoryManager.Instance.GetCurrentAmount(item.Type));
-        if (amountStored > 0)
+        int amountFromInventory = Mathf.Min(item.Amount, InventoryManager.Instance.GetCurrentAmount(item.Type));
+        if (amountFromInventory > 0)
         {
-          InventoryManager.Instance.SpendItems(item.Type, amountStored);
+          InventoryManager.Instance.SpendItems(item.Type, amountFromInventory);
         }
 
-        int amountStorage = item.Amount - amountStored;
-        if (amountStorage > 0)
+        int amountFromStorage = item.Amount - amountFromInventory;
+        if (amountFromStorage > 0)
         {
-          StorageManager.Instance.RemoveItems(item.Type, amountStorage);
+          StorageManager.Instance.RemoveItems(item.Type, amountFromStorage);
         }
       }
 
